@@ -264,24 +264,16 @@ namespace NewMethodApplication
         }
 
         /// <summary>
-        /// Alternative nodes are linked directly to the extreme nodes rather than placed in the
-        /// lattice, so each has exactly one child and one parent.
+        /// Each alternative is its own node of the lattice, so its paths step along weighed edges.
         /// </summary>
-        internal Node[] GetDefinitionNodes()
+        internal virtual Node[] GetDefinitionNodes()
         {
-            var defNodes = new List<Node>();
-            def.alternatives.ForEach(a => {
-                var node = new Node(a);
-                node.Parents.Add(MinNode);
-                node.Childs.Add(MaxNode);
-                defNodes.Add(node);
-            });
-            return defNodes.ToArray();
+            return def.alternatives.Select(a => Nodes.SearchNode(a.ToArray())).ToArray();
         }
 
         /// <summary>
-        /// Only the first path's value is used per direction. The third row is down minus up for
-        /// each alternative.
+        /// Only the first path's value is used per direction; an alternative at the extreme point has
+        /// no path there and counts 0. The third row is down minus up for each alternative.
         /// </summary>
         public virtual Vectors GetResults()
         {
@@ -292,8 +284,8 @@ namespace NewMethodApplication
 
             foreach (var node in GetDefinitionNodes())
             {
-                criteriaUp.Add(GoAllPaths(node).First().Value);
-                criteriaDown.Add(GoAllPaths(node, false).First().Value);
+                criteriaUp.Add(GoAllPaths(node).Select(p => p.Value).FirstOrDefault());
+                criteriaDown.Add(GoAllPaths(node, false).Select(p => p.Value).FirstOrDefault());
             }
             toReturn.Add(criteriaUp);
             toReturn.Add(criteriaDown);
@@ -323,6 +315,22 @@ namespace NewMethodApplication
             var mi = GetMinNode();
             var mm = GetMaxNode();
             
+        }
+
+        /// <summary>
+        /// Alternative nodes are linked directly to the extreme nodes rather than placed in the
+        /// lattice, so each has exactly one child and one parent.
+        /// </summary>
+        internal override Node[] GetDefinitionNodes()
+        {
+            var defNodes = new List<Node>();
+            def.alternatives.ForEach(a => {
+                var node = new Node(a);
+                node.Parents.Add(MinNode);
+                node.Childs.Add(MaxNode);
+                defNodes.Add(node);
+            });
+            return defNodes.ToArray();
         }
 
         internal override IList<Path> GoAllPaths(Node start, bool stepUp = true)
