@@ -45,11 +45,11 @@ namespace NewMethodApplication
         }
 
         /// <summary>
-        /// Transposes the matrix into one Vector per criterion. It appends without clearing, so
-        /// calling Init twice doubles the criteria list.
+        /// Transposes the matrix into one Vector per criterion, anew on each Init.
         /// </summary>
         protected void GenerateCritValues()
         {
+            criteriaValues.Clear();
             for (int i = 0; i < NumberOfCriterias; i++)
             {
                 criteriaValues.Add(new Vector(alternatives.Select(alt => alt[i]).ToArray()));
@@ -237,8 +237,8 @@ namespace NewMethodApplication
         }
 
         /// <summary>
-        /// The first branch extends p in place. Every other branch appends to the same originPath
-        /// copy, so later branches accumulate earlier siblings.
+        /// The first branch extends p in place. Every other branch extends its own copy of
+        /// originPath.
         /// </summary>
         internal void GoPaths(IList<Path> paths, Path p, bool childsRecursive = true)
         {
@@ -255,9 +255,10 @@ namespace NewMethodApplication
                 }
                 else
                 {
-                    originPath.Add(nodes[i]);
-                    paths.Add(originPath);
-                    GoPaths(paths, originPath, childsRecursive);
+                    var branch = originPath.Clone();
+                    branch.Add(nodes[i]);
+                    paths.Add(branch);
+                    GoPaths(paths, branch, childsRecursive);
                 }
                     
             }
@@ -344,9 +345,9 @@ namespace NewMethodApplication
             // The downward delta runs from the minimum to the alternative, so it stays
             // non-negative like the upward one.
             if (stepUp)
-                Edges.Add(start, lastNode, GetEdgeDelta(start, lastNode));
+                Edges[Edges.CreateKey(start, lastNode)] = GetEdgeDelta(start, lastNode);
             else
-                Edges.Add(start, lastNode, GetEdgeDelta(lastNode, start));
+                Edges[Edges.CreateKey(start, lastNode)] = GetEdgeDelta(lastNode, start);
             return toReturn;
         }
 

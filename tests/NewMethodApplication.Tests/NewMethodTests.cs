@@ -64,13 +64,16 @@ namespace NewMethodApplication.Tests
         [Fact]
         public void NopathScalesEachStepByTheCriterionRangeAndZeta1()
         {
-            // The middle criterion has a single value, so it only ever adds Zeta0.
+            // The middle criterion has a single value, so it only ever adds Zeta0. The last
+            // alternative repeats the second, and the results may be asked for more than once.
             var def = Definition(0.5f, 2f, new[] { 1f, 1f, 2f },
-                new[] { 2f, 5f, 1f }, new[] { 3f, 5f, 4f }, new[] { 6f, 5f, 2f });
-            var results = new NewMethodNopath(def).GetResults();
-            AssertClose(new[] { 1.625f, 0.75f, 11f / 12 }, results[0]);
-            AssertClose(new[] { 0.5f, 1.25f, 23f / 24 }, results[1]);
-            AssertClose(new[] { -1.125f, 0.5f, 1f / 24 }, results[2]);
+                new[] { 2f, 5f, 1f }, new[] { 3f, 5f, 4f }, new[] { 6f, 5f, 2f }, new[] { 3f, 5f, 4f });
+            var method = new NewMethodNopath(def);
+            method.GetResults();
+            var results = method.GetResults();
+            AssertClose(new[] { 1.625f, 0.75f, 11f / 12, 0.75f }, results[0]);
+            AssertClose(new[] { 0.5f, 1.25f, 23f / 24, 1.25f }, results[1]);
+            AssertClose(new[] { -1.125f, 0.5f, 1f / 24, 0.5f }, results[2]);
         }
 
         [Fact]
@@ -78,6 +81,8 @@ namespace NewMethodApplication.Tests
         {
             var def = Definition(0.1f, 1f, new[] { 3f, 1f },
                 new[] { 1f, 3f }, new[] { 2f, 2f }, new[] { 3f, 1f }, new[] { 3f, 3f }, new[] { 1f, 1f });
+            // A definition handed to a second method is initialised again.
+            new NewMethod(def);
             var results = new NewMethod(def).GetResults();
             AssertClose(new[] { 0.8f, 0.6f, 0.4f, 0f, 1.2f }, results[0]);
             AssertClose(new[] { 0.4f, 0.6f, 0.8f, 1.2f, 0f }, results[1]);
