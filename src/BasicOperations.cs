@@ -265,7 +265,7 @@ namespace NewMethodApplication
         }
 
         /// <summary>
-        /// Each alternative is its own node of the lattice, so its paths step along weighed edges.
+        /// Each alternative is its own node of the lattice, so its paths step along weighted edges.
         /// </summary>
         internal virtual Node[] GetDefinitionNodes()
         {
