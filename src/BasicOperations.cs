@@ -106,7 +106,7 @@ namespace NewMethodApplication
         {
             Nodes.Instance.Clear();
             var mi = GetMinNode();
-            var mm = GetMaxNode();
+            GetMaxNode();
             Nodes.Instance.Add(mi);
             GenerateChildsRecursive(mi);
         }
@@ -215,7 +215,7 @@ namespace NewMethodApplication
             int dim = 0;
             float result = 0;
             deltas.ToList().ForEach(delta => result += delta * def.criteriumWeight[dim++]);
-            return result = result / def.criteriumWeight.Sum();
+            return result / def.criteriumWeight.Sum();
         }
 
       
@@ -292,7 +292,7 @@ namespace NewMethodApplication
             toReturn.Add(criteriaDown);
             for (var i = 0; i < criteriaUp.Count; i++)
             {
-                criteriaAvg.Add((criteriaDown[i] - criteriaUp[i]));
+                criteriaAvg.Add(criteriaDown[i] - criteriaUp[i]);
             }
             toReturn.Add(criteriaAvg);
 
@@ -313,8 +313,8 @@ namespace NewMethodApplication
         {
             
             Nodes.Instance.Clear();
-            var mi = GetMinNode();
-            var mm = GetMaxNode();
+            GetMinNode();
+            GetMaxNode();
             
         }
 

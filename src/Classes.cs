@@ -52,7 +52,7 @@ namespace NewMethodApplication
         /// </summary>
         public string CreateKey(Node n1, Node n2)
         {
-            return n1.ToString() + " " + n2.ToString(); ;
+            return n1.ToString() + " " + n2.ToString();
         }
 
         public void Add(Node n1, Node n2, float values)
@@ -93,7 +93,7 @@ namespace NewMethodApplication
         /// </summary>
         public Node SearchNode(float[] a)
         {
-            foreach (var n in Values.ToList())
+            foreach (var n in Values)
             {
                 
                 if (n.criteria.SequenceEqual(a))
@@ -235,7 +235,7 @@ namespace NewMethodApplication
         public override string ToString()
         {
             string toReturn = string.Empty;
-            this.ToList().ForEach(crit => toReturn += crit.ToString() + " ");
+            ForEach(crit => toReturn += crit.ToString() + " ");
             toReturn = toReturn.Remove(toReturn.Length - 1, 1);
             return toReturn;
         }
