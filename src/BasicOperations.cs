@@ -281,7 +281,7 @@ namespace NewMethodApplication
             var toReturn = new Vectors();
             var criteriaUp = new Vector();
             var criteriaDown = new Vector();
-            var criteriaAvg = new Vector();
+            var criteriaDifference = new Vector();
 
             foreach (var node in GetDefinitionNodes())
             {
@@ -292,9 +292,9 @@ namespace NewMethodApplication
             toReturn.Add(criteriaDown);
             for (var i = 0; i < criteriaUp.Count; i++)
             {
-                criteriaAvg.Add(criteriaDown[i] - criteriaUp[i]);
+                criteriaDifference.Add(criteriaDown[i] - criteriaUp[i]);
             }
-            toReturn.Add(criteriaAvg);
+            toReturn.Add(criteriaDifference);
 
             return toReturn;
         }

@@ -55,9 +55,9 @@ namespace NewMethodApplication
             return n1.ToString() + " " + n2.ToString();
         }
 
-        public void Add(Node n1, Node n2, float values)
+        public void Add(Node n1, Node n2, float value)
         {
-            Add(CreateKey(n1, n2), values);
+            Add(CreateKey(n1, n2), value);
         }
 
         public bool Contains(Node n1, Node n2)
@@ -114,10 +114,10 @@ namespace NewMethodApplication
     /// </summary>
     public class Node
     {
-        public IList<Node> Childs { get { return _child; } set { _child = value; } }
+        public IList<Node> Childs { get { return _childs; } set { _childs = value; } }
         public IList<Node> Parents { get { return _parents; } set { _parents = value; } }
         public Vector criteria;
-        private IList<Node> _child = new List<Node>();
+        private IList<Node> _childs = new List<Node>();
         private IList<Node> _parents = new List<Node>();
         private bool _generated = false;
         public bool Generated { get { return _generated; } set { _generated = value; } }
